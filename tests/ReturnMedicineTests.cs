@@ -1,0 +1,72 @@
+using System.Linq;
+using Xunit;
+
+// Each test drives Return_medicine.aspx over HTTP on the sample database that scripts/test.sh starts
+// the site with; the tests that write use medicines no other test reads.
+public class ReturnMedicineTests
+{
+    [Fact]
+    public void SignInGate_RedirectsUntilAHospitalIsSignedIn()
+    {
+        Browser browser = new Browser();
+        browser.Get("Return_medicine.aspx");
+        Assert.EndsWith("/AccountDeptUserid.aspx", browser.Url.AbsolutePath);
+
+        browser.SignIn("1");
+        Assert.EndsWith("/Return_medicine.aspx", browser.Url.AbsolutePath);
+        Assert.True(browser.Shows("TextBox3"));
+        Assert.False(browser.Shows("dl_returne"));
+    }
+
+    [Fact]
+    public void Search_ShowsTheFirstRowOfTheName_AndAlertsOnAnEmptyName()
+    {
+        Browser browser = new Browser();
+        browser.SignIn("1");
+        browser.Search("");
+        Assert.Contains("alert('please provide the medicine name..')", browser.Html);
+        Assert.False(browser.Shows("dl_returne"));
+
+        browser.Search("Paracetamol");
+        Assert.Equal(new[] { "Analgesic", "Tablet", "Paracetamol", "100", "PC-101", "2.5" },
+            new[] { "Label8", "Label9", "Label10", "Label11", "Label13", "Label18" }.Select(browser.Label));
+        Assert.StartsWith("03/31/2027", browser.Label("Label12"));
+    }
+
+    [Fact]
+    public void Search_NameStockedOnlyByAnotherHospital_AlertsAsAnUnknownName()
+    {
+        Browser browser = new Browser();
+        browser.SignIn("1");
+        foreach (string name in new[] { "Ibuprofen", "Aspirin" })
+        {
+            browser.Search(name);
+            Assert.Contains("alert('please insert the name correctly.There is no such medicines by this name...')", browser.Html);
+            Assert.False(browser.Shows("dl_returne"));
+        }
+    }
+
+    [Fact]
+    public void Paging_StepsThroughTheRowsOfTheName()
+    {
+        Browser browser = new Browser();
+        browser.SignIn("1");
+        browser.Search("Paracetamol");
+        AssertRow(browser, "PC-101", back: false, next: true);
+        browser.ClickLink("Next");
+        AssertRow(browser, "PC-102", back: true, next: true);
+        browser.ClickLink("Next");
+        AssertRow(browser, "PC-103", back: true, next: false);
+        browser.ClickLink("Back");
+        AssertRow(browser, "PC-102", back: true, next: true);
+        browser.ClickLink("Back");
+        AssertRow(browser, "PC-101", back: false, next: true);
+    }
+
+    static void AssertRow(Browser browser, string batch, bool back, bool next)
+    {
+        Assert.Equal(batch, browser.Label("Label13"));
+        Assert.Equal(back, browser.Shows("Back"));
+        Assert.Equal(next, browser.Shows("Next"));
+    }
+}
