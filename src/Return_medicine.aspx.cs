@@ -92,10 +92,10 @@ if (!IsPostBack)
                         if (num1 == 0)
                         {
                             // An empty page means the offset ran past the end, for example after
-                            // stock rows changed between requests. The offset is stepped back by
-                            // 20 and saved before refilling; with three rows and an offset of 5 it
-                            // becomes -15.
-                            index -= 20;
+                            // stock rows changed between requests. The offset is stepped back to
+                            // the last row and saved before refilling; with three rows and an
+                            // offset of 5 it becomes 2.
+                            index = count - 1;
                             HiddenField1.Value = index.ToString();
                             adp.Fill(ds, index, 1, "display");
                             tbl1.Visible = true;

@@ -63,6 +63,20 @@ public class ReturnMedicineTests
         AssertRow(browser, "PC-101", back: false, next: true);
     }
 
+    [Fact]
+    public void Paging_OffsetPastTheRowsOfANewName_ShowsItsLastRow()
+    {
+        Browser browser = new Browser();
+        browser.SignIn("1");
+        browser.Search("Paracetamol");
+        browser.ClickLink("Next");
+        browser.ClickLink("Next");
+        browser.Search("Amoxicillin");
+        AssertRow(browser, "AM-202", back: true, next: false);
+        browser.ClickLink("Back");
+        AssertRow(browser, "AM-201", back: false, next: true);
+    }
+
     static void AssertRow(Browser browser, string batch, bool back, bool next)
     {
         Assert.Equal(batch, browser.Label("Label13"));
