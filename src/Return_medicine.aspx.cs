@@ -171,8 +171,8 @@ if (!IsPostBack)
                     DataSet ds2 = new DataSet();
                     SqlDataAdapter adp1 = new SqlDataAdapter(cmd);
                     adp1.Fill(ds2);
-                    Button b3 = (Button)dl_returne.Items[i].FindControl("Button5");
-                    Button b2 = (Button)dl_returne.Items[i].FindControl("Button1");
+                    LinkButton b3 = (LinkButton)dl_returne.Items[i].FindControl("LinkButton1");
+                    ImageButton b2 = (ImageButton)dl_returne.Items[i].FindControl("ImageButton2");
                     Label l14 = (Label)dl_returne.Items[i].FindControl("Label16");
                     Label l3 = (Label)dl_returne.Items[i].FindControl("Label7");
 

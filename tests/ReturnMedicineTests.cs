@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -75,6 +77,54 @@ public class ReturnMedicineTests
         AssertRow(browser, "AM-202", back: true, next: false);
         browser.ClickLink("Back");
         AssertRow(browser, "AM-201", back: false, next: true);
+    }
+
+    [Fact]
+    public void ReturnPieces_AddsToStockAndReturnedPrice_BlankAndCancelChangeNothing()
+    {
+        Browser browser = new Browser();
+        browser.SignIn("1");
+        browser.Search("Cetirizine");
+
+        browser.ClickImage("ImageButton2");
+        browser.ClickImage("ImageButton3", (browser.Name("TextBox2"), ""));
+        Assert.Contains("alert('No Items inserted...')", browser.Html);
+        browser.ClickImage("ImageButton2");
+        browser.ClickImage("ImageButton4");
+        Assert.False(browser.Shows("TextBox2"));
+        Assert.Equal("50|", Browser.Query("select s.quantity, m.returned_price from stock s, Medicine_Detailsform m where s.Medicine_Id = 6 and m.Medicine_Id = 6"));
+
+        Return(browser, "4");
+        Assert.Equal("54", browser.Label("Label11"));
+        Assert.Equal("6", browser.Label("Label16"));
+        Return(browser, "2");
+        Assert.Equal("56", browser.Label("Label11"));
+        Assert.Equal("3", browser.Label("Label16"));
+        Assert.Equal("56|9", Browser.Query("select s.quantity, m.returned_price from stock s, Medicine_Detailsform m where s.Medicine_Id = 6 and m.Medicine_Id = 6"));
+    }
+
+    [Fact]
+    public void NotForSale_MarksTheStockAndLogsTheReturn()
+    {
+        Browser browser = new Browser();
+        browser.SignIn("2");
+        browser.Search("Ibuprofen");
+        browser.ClickLink("LinkButton1");
+        Assert.Contains("alert(' Medicines which are not for sale are returned successfully...')", browser.Html);
+        Assert.Equal("0", Browser.Query("select status from stock where Medicine_Id = 7"));
+        Assert.Equal("7|Ibuprofen|70|" + DateTime.Now.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) + "|140|2",
+            Browser.Query("select Medicine_Id, medicineName, returned_quantity, return_date, returned_price, hid from return_notforsale_medicine_details"));
+
+        browser.Search("Ibuprofen");
+        Assert.Equal("all items returned are not for sale.....", browser.Label("Label16"));
+        Assert.False(browser.Shows("LinkButton1"));
+        Assert.False(browser.Shows("ImageButton2"));
+    }
+
+    static void Return(Browser browser, string pieces)
+    {
+        browser.ClickImage("ImageButton2");
+        browser.ClickImage("ImageButton3", (browser.Name("TextBox2"), pieces));
     }
 
     static void AssertRow(Browser browser, string batch, bool back, bool next)
