@@ -49,7 +49,7 @@ class Browser
 
     public void Search(string name)
     {
-        Post(("TextBox3", name), ("ImageButton1.x", "5"), ("ImageButton1.y", "5"));
+        ClickImage("ImageButton1", ("TextBox3", name));
     }
 
     // A link button posts back through __doPostBack with its name as the event target.
