@@ -44,7 +44,7 @@ class TdsServer
                     MemoryStream reply = new MemoryStream();
                     if (type == 0x12) PreLogin(reply);
                     else if (type == 0x10) Login(reply);
-                    else if (type == 0x01) Execute(reply, Encoding.Unicode.GetString(message, AllHeadersLength(message), message.Length - AllHeadersLength(message)), new Dictionary<string, object>());
+                    else if (type == 0x01) Batch(reply, message);
                     else if (type == 0x03) Rpc(reply, message);
                     else return;
                     WriteMessage(stream, reply.ToArray());
@@ -103,12 +103,11 @@ class TdsServer
     static void Login(MemoryStream reply)
     {
         reply.Write(new byte[] { 0xE3, 0x08, 0x00, 0x07, 0x05, 0x09, 0x04, 0xD0, 0x00, 0x34, 0x00 }, 0, 11);
-        byte[] name = Encoding.Unicode.GetBytes("TdsServer");
         BinaryWriter w = new BinaryWriter(reply);
         w.Write((byte)0xAD);
-        w.Write((ushort)(1 + 4 + 1 + name.Length + 4));
-        w.Write(new byte[] { 0x01, 0x74, 0x00, 0x00, 0x04, (byte)(name.Length / 2) });
-        w.Write(name);
+        w.Write((ushort)(1 + 4 + 1 + 2 * "TdsServer".Length + 4));
+        w.Write(new byte[] { 0x01, 0x74, 0x00, 0x00, 0x04 });
+        BVarChar(w, "TdsServer");
         w.Write(new byte[] { 1, 0, 0, 0 });
         Done(w, 0x00, 0, 0);
     }
@@ -116,6 +115,13 @@ class TdsServer
     static int AllHeadersLength(byte[] message)
     {
         return BitConverter.ToInt32(message, 0);
+    }
+
+    // A SQL batch: the statement text alone, with no parameters.
+    static void Batch(MemoryStream reply, byte[] message)
+    {
+        int start = AllHeadersLength(message);
+        Execute(reply, Encoding.Unicode.GetString(message, start, message.Length - start), new Dictionary<string, object>());
     }
 
     // sp_executesql: the statement, its declarations, then the named parameters.

@@ -83,6 +83,7 @@ public class ReturnMedicineTests
     public void ReturnPieces_AddsToStockAndReturnedPrice_BlankAndCancelChangeNothing()
     {
         Browser browser = new Browser();
+        const string stored = "select s.quantity, m.returned_price from stock s, Medicine_Detailsform m where s.Medicine_Id = 6 and m.Medicine_Id = 6";
         browser.SignIn("1");
         browser.Search("Cetirizine");
 
@@ -92,7 +93,7 @@ public class ReturnMedicineTests
         browser.ClickImage("ImageButton2");
         browser.ClickImage("ImageButton4");
         Assert.False(browser.Shows("TextBox2"));
-        Assert.Equal("50|", Browser.Query("select s.quantity, m.returned_price from stock s, Medicine_Detailsform m where s.Medicine_Id = 6 and m.Medicine_Id = 6"));
+        Assert.Equal("50|", Browser.Query(stored));
 
         Return(browser, "4");
         Assert.Equal("54", browser.Label("Label11"));
@@ -100,7 +101,7 @@ public class ReturnMedicineTests
         Return(browser, "2");
         Assert.Equal("56", browser.Label("Label11"));
         Assert.Equal("3", browser.Label("Label16"));
-        Assert.Equal("56|9", Browser.Query("select s.quantity, m.returned_price from stock s, Medicine_Detailsform m where s.Medicine_Id = 6 and m.Medicine_Id = 6"));
+        Assert.Equal("56|9", Browser.Query(stored));
     }
 
     [Fact]
