@@ -157,6 +157,14 @@ if (!IsPostBack)
                 }
                 else
                 {
+                    // No row matches: the previous name's item and paging links are cleared, so the
+                    // loop below finds no items.
+                    tbl1.Visible = false;
+                    dl_returne.Visible = false;
+                    Back.Visible = false;
+                    Next.Visible = false;
+                    dl_returne.DataSource = ds1.Tables["display"].DefaultView;
+                    dl_returne.DataBind();
                     Page.ClientScript.RegisterStartupScript(this.GetType(), "Getalert", "<script language='javascript'> alert('please insert the name correctly.There is no such medicines by this name...')</script>");
                 }
                 // Row i of ds is read against item i of the list. This works only because ds and
@@ -496,8 +504,9 @@ if (!IsPostBack)
             return;
         }
         // The search term is kept in session so postbacks from paging and item commands can query
-        // it again.
+        // it again; a new search starts at its first row.
         Session["m_name1"] = TextBox3.Text;
+        HiddenField1.Value = "0";
         show();
     }
 }

@@ -36,15 +36,17 @@ public class ReturnMedicineTests
     }
 
     [Fact]
-    public void Search_NameStockedOnlyByAnotherHospital_AlertsAsAnUnknownName()
+    public void Search_NameStockedOnlyByAnotherHospital_AlertsAsAnUnknownName_AndClearsTheLastName()
     {
         Browser browser = new Browser();
         browser.SignIn("1");
         foreach (string name in new[] { "Ibuprofen", "Aspirin" })
         {
+            browser.Search("Paracetamol");
             browser.Search(name);
             Assert.Contains("alert('please insert the name correctly.There is no such medicines by this name...')", browser.Html);
             Assert.False(browser.Shows("dl_returne"));
+            Assert.False(browser.Shows("Next"));
         }
     }
 
@@ -66,7 +68,7 @@ public class ReturnMedicineTests
     }
 
     [Fact]
-    public void Paging_OffsetPastTheRowsOfANewName_ShowsItsLastRow()
+    public void Paging_ANewNameStartsAtItsFirstRow_AnOffsetPastRemovedRowsStepsBackToTheLast()
     {
         Browser browser = new Browser();
         browser.SignIn("1");
@@ -74,9 +76,17 @@ public class ReturnMedicineTests
         browser.ClickLink("Next");
         browser.ClickLink("Next");
         browser.Search("Amoxicillin");
-        AssertRow(browser, "AM-202", back: true, next: false);
-        browser.ClickLink("Back");
         AssertRow(browser, "AM-201", back: false, next: true);
+
+        Browser.Query("insert into Medicine_Detailsform (Medicine_Id, hid, medicineName) values (8, 1, 'Ranitidine'), (9, 1, 'Ranitidine'), (10, 1, 'Ranitidine');"
+            + "insert into stock (Medicine_Id, hid, batchnumber, status) values (8, 1, 'RN-1', '1'), (9, 1, 'RN-2', '1'), (10, 1, 'RN-3', '1')");
+        browser.Search("Ranitidine");
+        browser.ClickLink("Next");
+        Browser.Query("delete from stock where Medicine_Id = 10");
+        browser.ClickLink("Next");
+        AssertRow(browser, "RN-2", back: true, next: false);
+        browser.ClickLink("Back");
+        AssertRow(browser, "RN-1", back: false, next: true);
     }
 
     [Fact]
