@@ -75,7 +75,6 @@ if (!IsPostBack)
                     if (ds1.Tables["display"].Rows.Count <= 1)
                     {
                         adp.Fill(ds, 0, 1, "display");//first display
-                        int num = ds.Tables["display"].Rows.Count;
                         tbl1.Visible = true;
                         dl_returne.Visible = true;
                         dl_returne.DataSource = ds.Tables["display"].DefaultView;
@@ -362,7 +361,7 @@ if (!IsPostBack)
 
             // The logged value is quantity (Label11) times unit price (Label18). Non-numeric text
             // throws here, outside the try, so nothing is written.
-            double price = Convert.ToDouble(l4.Text.ToString()) * Convert.ToDouble(l6.Text.ToString());
+            double price = Convert.ToDouble(l4.Text) * Convert.ToDouble(l6.Text);
             string med_name1 = l1.Text;
             if (l1.Text == "")
             {
@@ -372,7 +371,6 @@ if (!IsPostBack)
             {
                 Session["medicine_name1"] = med_name1;
             }
-            Button b = (Button)e.Item.FindControl("Button5");
             Session["mid"] = dl_returne.DataKeys[e.Item.ItemIndex].ToString();
             string connection = common.connect();
             SqlConnection conn = new SqlConnection(connection);
@@ -450,8 +448,6 @@ if (!IsPostBack)
         // The query string page is 1-based and PagedDataSource is 0-based. A missing value means
         // the first page.
         page.CurrentPageIndex = currentpage - 1;
-        bool b1 = page.IsFirstPage;
-        bool b2 = page.IsLastPage;
         return page;
 
     }
