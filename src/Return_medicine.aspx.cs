@@ -178,21 +178,21 @@ if (!IsPostBack)
                     DataSet ds2 = new DataSet();
                     SqlDataAdapter adp1 = new SqlDataAdapter(cmd);
                     adp1.Fill(ds2);
-                    LinkButton b3 = (LinkButton)dl_returne.Items[i].FindControl("LinkButton1");
-                    ImageButton b2 = (ImageButton)dl_returne.Items[i].FindControl("ImageButton2");
-                    Label l14 = (Label)dl_returne.Items[i].FindControl("Label16");
-                    Label l3 = (Label)dl_returne.Items[i].FindControl("Label7");
+                    LinkButton not_for_sale_button = (LinkButton)dl_returne.Items[i].FindControl("LinkButton1");
+                    ImageButton edit_button = (ImageButton)dl_returne.Items[i].FindControl("ImageButton2");
+                    Label returned_price_label = (Label)dl_returne.Items[i].FindControl("Label16");
+                    Label returned_price_title = (Label)dl_returne.Items[i].FindControl("Label7");
 
                     // The status query matches on Medicine_Id only, so with several stock rows for
                     // one medicine only the first row returned decides the buttons. A status of
                     // "0" hides both action buttons and shows the not-for-sale note.
                     if (ds2.Tables[0].Rows[0]["status"].ToString() == "0")
                     {
-                        b3.Visible = false;
-                        b2.Visible = false;
-                        l14.Visible = true;
-                        l3.Visible = true;
-                        l14.Text = "all items returned are not for sale.....";
+                        not_for_sale_button.Visible = false;
+                        edit_button.Visible = false;
+                        returned_price_label.Visible = true;
+                        returned_price_title.Visible = true;
+                        returned_price_label.Text = "all items returned are not for sale.....";
                        
                     }
                     else
@@ -200,10 +200,10 @@ if (!IsPostBack)
                         // The last visible sellable item index is kept for the edit and update
                         // handlers, which look up Label18 and Label16 through it.
                         this.ViewState["index"] = i.ToString();
-                        b3.Visible = true;
-                        b2.Visible = true;
-                        l14.Visible = false;
-                        l3.Visible = false;
+                        not_for_sale_button.Visible = true;
+                        edit_button.Visible = true;
+                        returned_price_label.Visible = false;
+                        returned_price_title.Visible = false;
                         
                         
                     }
@@ -227,8 +227,8 @@ if (!IsPostBack)
         if (e.CommandName == "update")
         {
             
-            TextBox edy = (TextBox)e.Item.FindControl("TextBox2");
-            string quan = edy.Text;
+            TextBox quantity_box = (TextBox)e.Item.FindControl("TextBox2");
+            string quan = quantity_box.Text;
             int entered_quantity;
             // Blank or non-positive quantities cancel the edit. Text that does not parse as an
             // integer passes this test and then fails at Convert.ToInt32 inside the try.
@@ -255,14 +255,14 @@ if (!IsPostBack)
                     cmd.Parameters.AddWithValue("@mid", Session["item"].ToString());
                     // The current quantity is read and written back in two separate statements; no
                     // transaction ties them together.
-                    int ret1 = Convert.ToInt32(cmd.ExecuteScalar().ToString());
+                    int stock_quantity = Convert.ToInt32(cmd.ExecuteScalar().ToString());
                     // checked makes an int overflow throw rather than wrap. The catch below then
                     // ends the update before any write.
-                    ret1 = checked(ret1 + Convert.ToInt32(quan));
+                    stock_quantity = checked(stock_quantity + Convert.ToInt32(quan));
                     string query1 = "update stock  set quantity=@quantity where Medicine_Id=@mid and hid="+ Convert.ToInt32(Session["hhid"].ToString()) +" ";
                     cmd = new SqlCommand(query1, con);
                     cmd.CommandType = CommandType.Text;
-                    cmd.Parameters.AddWithValue("@quantity", ret1);
+                    cmd.Parameters.AddWithValue("@quantity", stock_quantity);
                     cmd.Parameters.AddWithValue("@mid", Session["item"].ToString());
                     if (cmd.ExecuteNonQuery() != 0)
                     {
@@ -301,12 +301,12 @@ if (!IsPostBack)
                                 // that was clicked.
                                 this.show();
 
-                                Label l1 = (Label)dl_returne.Items[Convert.ToInt32(this.ViewState["index"].ToString())].FindControl("Label16");
-                                Label l5 = (Label)dl_returne.Items[Convert.ToInt32(this.ViewState["index"].ToString())].FindControl("Label7");
+                                Label returned_price_label = (Label)dl_returne.Items[Convert.ToInt32(this.ViewState["index"].ToString())].FindControl("Label16");
+                                Label returned_price_title = (Label)dl_returne.Items[Convert.ToInt32(this.ViewState["index"].ToString())].FindControl("Label7");
 
-                                l1.Text = updated_price.ToString();
-                                l1.Visible = true;
-                                l5.Visible = true;
+                                returned_price_label.Text = updated_price.ToString();
+                                returned_price_label.Visible = true;
+                                returned_price_title.Visible = true;
                                 
 
                             }
@@ -341,8 +341,8 @@ if (!IsPostBack)
         {
             // The unit price is read from the item at the stored index, not from e.Item. It is
             // saved in ViewState because the update postback needs it after the list is rebound.
-            Label l1 = (Label)dl_returne.Items[Convert.ToInt32(this.ViewState["index"].ToString())].FindControl("Label18");
-            this.ViewState["each_price"] = l1.Text;
+            Label price_label = (Label)dl_returne.Items[Convert.ToInt32(this.ViewState["index"].ToString())].FindControl("Label18");
+            this.ViewState["each_price"] = price_label.Text;
             dl_returne.EditItemIndex = e.Item.ItemIndex;
             show();
             // Paging is hidden while editing so the edited row cannot scroll away before Update or
@@ -353,17 +353,17 @@ if (!IsPostBack)
         }
         if (e.CommandName == "not_for_sale")
         {
-            Label l1 = (Label)e.Item.FindControl("Label10");
-            Label l2 = (Label)e.Item.FindControl("Label8");
-            Label l3 = (Label)e.Item.FindControl("Label9");
-            Label l4 = (Label)e.Item.FindControl("Label11");
-            Label l6 = (Label)e.Item.FindControl("Label18");
+            Label name_label = (Label)e.Item.FindControl("Label10");
+            Label category_label = (Label)e.Item.FindControl("Label8");
+            Label type_label = (Label)e.Item.FindControl("Label9");
+            Label quantity_label = (Label)e.Item.FindControl("Label11");
+            Label price_label = (Label)e.Item.FindControl("Label18");
 
             // The logged value is quantity (Label11) times unit price (Label18). Non-numeric text
             // throws here, outside the try, so nothing is written.
-            double price = Convert.ToDouble(l4.Text) * Convert.ToDouble(l6.Text);
-            string med_name1 = l1.Text;
-            if (l1.Text == "")
+            double price = Convert.ToDouble(quantity_label.Text) * Convert.ToDouble(price_label.Text);
+            string med_name1 = name_label.Text;
+            if (name_label.Text == "")
             {
                 Session["medicine_name1"] = null;
             }
@@ -381,7 +381,7 @@ if (!IsPostBack)
                 // The date is stored as MM/dd/yyyy text from the server clock.
                 string date = dt.ToString("MM/dd/yyyy");
                 string query1 = "update stock set status='0' where Medicine_Id=@mid and hid=" + Convert.ToInt32(Session["hhid"].ToString()) + "";
-                int returned_quantity = Convert.ToInt32(l4.Text);
+                int returned_quantity = Convert.ToInt32(quantity_label.Text);
                 string query = "insert into return_notforsale_medicine_details (Medicine_Id,medicineCategory,medicineType,medicineName,returned_quantity,return_date,returned_price,hid)values(@mid,@category,@type,@name,@quantity,@date,@price," + Convert.ToInt32(Session["hhid"].ToString()) + ")";
 
                 conn.Open();
@@ -396,9 +396,9 @@ if (!IsPostBack)
                     cmd = new SqlCommand(query, conn);
                     cmd.CommandType = CommandType.Text;
                     cmd.Parameters.AddWithValue("@mid", Session["mid"].ToString());
-                    cmd.Parameters.AddWithValue("@category", l2.Text);
-                    cmd.Parameters.AddWithValue("@type", l3.Text);
-                    cmd.Parameters.AddWithValue("@name", l1.Text);
+                    cmd.Parameters.AddWithValue("@category", category_label.Text);
+                    cmd.Parameters.AddWithValue("@type", type_label.Text);
+                    cmd.Parameters.AddWithValue("@name", name_label.Text);
                     cmd.Parameters.AddWithValue("@quantity", returned_quantity);
                     cmd.Parameters.AddWithValue("@date", date);
                     cmd.Parameters.AddWithValue("@price", price.ToString());
